@@ -696,9 +696,9 @@ namespace Linq2Crm
             else
             {
                 // Otherwise the state is changed only when the last known status does not belong
-                // to the entity's current state. The status code is then -1, meaning the server
-                // picks that state's default status.
-                if (request.Entity.StateCode == RecordStateCode.Active)
+                // to the state the request asks for. The status code is then -1, meaning the
+                // server picks that state's default status.
+                if (request.StateCode == (int)RecordStateCode.Active)
                 {
                     var vr = dict[RecordStateCode.Active];
                     if (!vr.Any(x => x.Key == request.Entity.OrigStatusCode))
@@ -710,7 +710,7 @@ namespace Linq2Crm
 
                 }
 
-                if (request.Entity.StateCode == RecordStateCode.Inactive)
+                if (request.StateCode == (int)RecordStateCode.Inactive)
                 {
                     var vr = dict[RecordStateCode.Inactive];
                     if (!vr.Any(x => x.Key == request.Entity.OrigStatusCode))

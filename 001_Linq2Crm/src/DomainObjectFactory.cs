@@ -3,11 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Linq2Crm.ObjectModel.Attributes;
-using SilverCrmSoap.CrmSdk;
 using Linq2Crm.ObjectModel.DomainObject;
 
 namespace Linq2Crm
 {
+    using SilverCrmSoap.CrmSdk;
+
     /// <summary>
     /// Класс, инкапсулирующий функционал по преобразованию сущностей и доменных объектов
     /// </summary>
