@@ -230,7 +230,7 @@ namespace SLApp_Test
                         {
                             // Hard delete type, not a state change. The deactivate case below is
                             // the one that only changes state.
-                            var deleteEmployeeRequest = DeleteRequest.Create<Employee>(empl, DeleteRequest.DeleteType.Hard);
+                            var deleteEmployeeRequest = DeleteRequest.Create<Employee>(empl, DeleteRequest.DeleteType.Delete);
                             var deleteEmployeeResponse = (DeleteResponse)await DomainObjectContext.Instance.ExecuteAsync(deleteEmployeeRequest);
 
                             if (Messager.WriteStatus(deleteEmployeeResponse))
