@@ -416,8 +416,14 @@ namespace BackEnd.Tests
         public async Task Batch_CallsItsPostbackOnceAndIsBusyWhileItRuns()
         {
             var states = new List<bool>();
-            EventHandler handler = (sender, args) => { lock (states) states.Add(DomainObjectContext.IsBusy); };
             var postback = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var idle = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            EventHandler handler = (sender, args) =>
+            {
+                var busy = DomainObjectContext.IsBusy;
+                lock (states) states.Add(busy);
+                if (!busy && postback.Task.IsCompleted) idle.TrySetResult(true);
+            };
             var first = GetRequest.Create<Project>();
             first.Query = RequestBase.CreateQuery<Project>().Where(x => x.Name == "Project 01");
             var second = WhoAmIRequestWrapper.Create();
@@ -429,8 +435,8 @@ namespace BackEnd.Tests
             try
             {
                 Context.Execute(() => postback.SetResult(DomainObjectContext.IsBusy), first, second);
-                await postback.Task;
-                await Task.Delay(500);
+                // The idle event comes late, on a worker thread.
+                await idle.Task.WaitAsync(TimeSpan.FromSeconds(30));
             }
             finally
             {
@@ -441,7 +447,6 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { "get", "whoami" }, done);
             Assert.True(await postback.Task);
             Assert.Contains(true, states);
-            Assert.False(states.Last());
             Assert.False(DomainObjectContext.IsBusy);
 
             var asyncDone = false;
