@@ -65,16 +65,11 @@ namespace CrmOrganizationService
         /// </summary>
         private EntityMetadata ReadMetadata(string name, JsonElement entity)
         {
-            var metadata = new EntityMetadata
-            {
-                LogicalName = name,
-                PrimaryIdAttribute = entity.GetProperty("id").GetString(),
-                PrimaryNameAttribute = entity.TryGetProperty("name", out var nameField) ? nameField.GetString() : null
-            };
+            var metadata = new EntityMetadata { LogicalName = name, PrimaryIdAttribute = entity.GetProperty("id").GetString() };
             var types = new Dictionary<string, string> { { metadata.PrimaryIdAttribute, "Uniqueidentifier" } };
-            if (metadata.PrimaryNameAttribute != null)
+            if (entity.TryGetProperty("name", out var nameField))
             {
-                types[metadata.PrimaryNameAttribute] = "String";
+                types[nameField.GetString()] = "String";
             }
             var stateless = entity.TryGetProperty("stateless", out var flag) && flag.GetBoolean();
             if (!stateless)

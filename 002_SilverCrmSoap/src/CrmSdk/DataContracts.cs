@@ -100,10 +100,6 @@ namespace SilverCrmSoap.CrmSdk
         /// <remarks/>
         [System.Runtime.Serialization.DataMemberAttribute()]
         public string LogicalName { get; set; }
-
-        /// <remarks/>
-        [System.Runtime.Serialization.DataMemberAttribute()]
-        public string Name { get; set; }
     }
 
     /// <remarks/>
@@ -194,9 +190,6 @@ namespace SilverCrmSoap.CrmSdk
     [System.Runtime.Serialization.DataContractAttribute(Name="Relationship", Namespace="http://schemas.microsoft.com/xrm/2011/Contracts")]
     public partial class Relationship
     {
-        /// <remarks/>
-        [System.Runtime.Serialization.DataMemberAttribute()]
-        public string SchemaName { get; set; }
     }
 
     /// <remarks/>
@@ -244,10 +237,6 @@ namespace SilverCrmSoap.CrmSdk
         /// <remarks/>
         [System.Runtime.Serialization.DataMemberAttribute()]
         public SilverCrmSoap.CrmSdk.FilterExpression Criteria { get; set; }
-
-        /// <remarks/>
-        [System.Runtime.Serialization.DataMemberAttribute()]
-        public bool Distinct { get; set; }
 
         /// <remarks/>
         [System.Runtime.Serialization.DataMemberAttribute()]
@@ -349,23 +338,7 @@ namespace SilverCrmSoap.CrmSdk
         
         /// <remarks/>
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        NotLike,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
         In,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NotIn,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Between,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NotBetween,
         
         /// <remarks/>
         [System.Runtime.Serialization.EnumMemberAttribute()]
@@ -374,50 +347,6 @@ namespace SilverCrmSoap.CrmSdk
         /// <remarks/>
         [System.Runtime.Serialization.EnumMemberAttribute()]
         NotNull,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Yesterday,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Today,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Tomorrow,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Last7Days,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Next7Days,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        LastWeek,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        ThisWeek,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NextWeek,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        LastMonth,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        ThisMonth,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NextMonth,
         
         /// <remarks/>
         [System.Runtime.Serialization.EnumMemberAttribute()]
@@ -430,102 +359,6 @@ namespace SilverCrmSoap.CrmSdk
         /// <remarks/>
         [System.Runtime.Serialization.EnumMemberAttribute()]
         OnOrAfter,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        LastYear,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        ThisYear,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NextYear,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        LastXHours,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NextXHours,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        LastXDays,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NextXDays,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        LastXWeeks,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NextXWeeks,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        LastXMonths,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NextXMonths,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        LastXYears,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NextXYears,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        EqualUserId,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NotEqualUserId,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        EqualBusinessId,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NotEqualBusinessId,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        ChildOf,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Mask,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        NotMask,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        MasksSelect,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Contains,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        DoesNotContain,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        EqualUserLanguage,
         
         /// <remarks/>
         [System.Runtime.Serialization.EnumMemberAttribute()]
@@ -587,10 +420,6 @@ namespace SilverCrmSoap.CrmSdk
         /// <remarks/>
         [System.Runtime.Serialization.EnumMemberAttribute()]
         LeftOuter,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Natural,
     }
 
     /// <remarks/>
@@ -702,12 +531,5 @@ namespace SilverCrmSoap.CrmSdk
     [System.Runtime.Serialization.DataContractAttribute(Name="OrganizationServiceFault", Namespace="http://schemas.microsoft.com/xrm/2011/Contracts")]
     public partial class OrganizationServiceFault
     {
-        /// <remarks/>
-        [System.Runtime.Serialization.DataMemberAttribute()]
-        public int ErrorCode { get; set; }
-
-        /// <remarks/>
-        [System.Runtime.Serialization.DataMemberAttribute()]
-        public string Message { get; set; }
     }
 }

@@ -9,23 +9,7 @@ namespace SilverCrmSoap.CrmSdk
         
         /// <remarks/>
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        Entity = 1,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
         Attributes = 2,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Privileges = 4,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Relationships = 8,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        All = 15,
     }
 
     /// <remarks/>
@@ -76,10 +60,6 @@ namespace SilverCrmSoap.CrmSdk
         
         /// <remarks/>
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        PartyList,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
         Picklist,
         
         /// <remarks/>
@@ -97,22 +77,6 @@ namespace SilverCrmSoap.CrmSdk
         /// <remarks/>
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Uniqueidentifier,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        CalendarRules,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        Virtual,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        BigInt,
-        
-        /// <remarks/>
-        [System.Runtime.Serialization.EnumMemberAttribute()]
-        ManagedProperty,
         
         /// <remarks/>
         [System.Runtime.Serialization.EnumMemberAttribute()]
@@ -135,10 +99,6 @@ namespace SilverCrmSoap.CrmSdk
         /// <remarks/>
         [System.Runtime.Serialization.DataMemberAttribute()]
         public string PrimaryIdAttribute { get; set; }
-
-        /// <remarks/>
-        [System.Runtime.Serialization.DataMemberAttribute()]
-        public string PrimaryNameAttribute { get; set; }
     }
 
     /// <remarks/>
