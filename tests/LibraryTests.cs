@@ -134,6 +134,8 @@ namespace BackEnd.Tests
             Assert.Equal(3, (await Projects(x => x.StateCode == 0 && x.EstimatedEffort > 500.0 && x.ParentProject != null && x.EstimatedEffort < 540.0)).Count);
             Assert.Equal(2, (await Projects(x => x.EstimatedEffort == 10.0 || x.EstimatedEffort == 20.0)).Count);
             Assert.Single(await Projects(x => x.StateCode == 0 && (x.EstimatedEffort == 10.0 || x.EstimatedEffort == 20.0) && x.Name == "Project 02"));
+            Assert.Equal("Project 01", (await Projects(x => x.EstimatedEffort == 10.0 || (x.EstimatedEffort == 20.0 && x.Name == "Project 03"))).Single().Name);
+            Assert.Equal("Project 02", (await Projects(x => (x.EstimatedEffort == 10.0 || x.EstimatedEffort == 20.0) && (x.Name == "Project 02" || x.Name == "Project 03"))).Single().Name);
         }
 
         [Fact]
@@ -202,6 +204,18 @@ namespace BackEnd.Tests
             }
         }
 
+        /// <summary>Queues a request without a callback, then one that must still run after it.</summary>
+        private static async Task<ResponseBase> QueuedAfter(RequestBase failing)
+        {
+            var next = new TaskCompletionSource<ResponseBase>();
+            var whoAmI = WhoAmIRequestWrapper.Create();
+            whoAmI.Callback = x => next.SetResult(x);
+
+            Context.Execute(failing);
+            Context.Execute(whoAmI);
+            return await next.Task.WaitAsync(TimeSpan.FromSeconds(30));
+        }
+
         [Fact]
         public async Task UnknownColumn_IsRefusedBeforeTheQuery()
         {
@@ -209,6 +223,10 @@ namespace BackEnd.Tests
 
             Assert.False(response.Successful);
             Assert.IsType<ArgumentOutOfRangeException>(response.Error);
+
+            var noCallback = GetRequest.Create<AccountWithUnknownColumn>();
+            noCallback.Query = RequestBase.CreateQuery<AccountWithUnknownColumn>();
+            Assert.True((await QueuedAfter(noCallback)).Successful);
         }
 
         [Fact]
@@ -235,6 +253,13 @@ namespace BackEnd.Tests
             var all = left.Items.Cast<ProjectAssignment>().ToList();
             Assert.Equal(3, all.Count);
             Assert.Null(all.Single(x => x.Name == "Maria Lopez on Project 02").Booking);
+
+            // zenlafen_projectassignmentid begins with the joined entity's name but stays on the assignment.
+            var assignment = all.First().Id;
+            var byId = await Get<ProjectAssignment>(RequestBase.CreateQuery<ProjectAssignment>()
+                .Join(new List<Project>(), a => a.ProjectId, p => p.Id, (a, p) => a.Id == assignment));
+            Assert.True(byId.Successful, byId.Error?.ToString());
+            Assert.Equal(assignment, byId.Items.Single().Id);
         }
 
         [Fact]
@@ -364,6 +389,7 @@ namespace BackEnd.Tests
             Assert.True(response.Successful, response.Error?.ToString());
             Assert.Equal(employee, response.Results.Keys.Single());
             Assert.Equal(3, response.Results[employee].Count);
+            Assert.True((await QueuedAfter(ManyToManyRelationshipRequest.Create("nosuchrelationship", new List<Guid> { employee }))).Successful);
         }
 
         [Fact]
@@ -448,6 +474,13 @@ namespace BackEnd.Tests
             Assert.True(await postback.Task);
             Assert.Contains(true, states);
             Assert.False(DomainObjectContext.IsBusy);
+
+            // A batch queued while an earlier one still waits gets its own postback.
+            var firstBatch = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var secondBatch = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Context.Execute(() => firstBatch.SetResult(true), WhoAmIRequestWrapper.Create(), WhoAmIRequestWrapper.Create());
+            Context.Execute(() => secondBatch.SetResult(true), WhoAmIRequestWrapper.Create(), WhoAmIRequestWrapper.Create());
+            await Task.WhenAll(firstBatch.Task, secondBatch.Task).WaitAsync(TimeSpan.FromSeconds(30));
 
             var asyncDone = false;
             await Context.ExecuteAsync(() => asyncDone = done.Count == 4, first, second);

@@ -155,9 +155,10 @@ namespace Linq2Crm
                     catch (Exception ex)
                     {
 
-                        // This call does not check for a null Callback, unlike the other failure
-                        // paths in this method.
-                        request.Callback(new ManyToManyRelationshipResponse { Error = ex, Successful = false });
+                        if (request.Callback != null)
+                        {
+                            request.Callback(new ManyToManyRelationshipResponse { Error = ex, Successful = false });
+                        }
                         DecrementCounter();
                         return;
                     }
@@ -493,9 +494,10 @@ namespace Linq2Crm
                         var response = new GetResponse();
                         response.Error = new ArgumentOutOfRangeException("column", String.Format("Entity {1} doesn't contain column with name {0}", column, multiQuery.EntityName));
                         response.Successful = false;
-                        // This call does not check for a null Callback, unlike the other failure
-                        // paths in this method.
-                        request.Callback(response);
+                        if (request.Callback != null)
+                        {
+                            request.Callback(response);
+                        }
                         DecrementCounter();
                         return;
                     }
@@ -577,6 +579,7 @@ namespace Linq2Crm
 
             OrganizationService.BeginExecute(req, ar =>
             {
+                Exception error = null;
                 try
                 {
                     OrganizationResponse response = OrganizationService.EndExecute(ar);
@@ -585,14 +588,13 @@ namespace Linq2Crm
                     // key.
                     if (response.Results.Any() && !_attributesList.ContainsKey(entity))
                         _attributesList.Add(entity, (EntityMetadata)response.Results.First().Value);
-                    // postAction runs inside the try block, so an exception it throws is caught
-                    // and handed to postAction a second time, as an error.
-                    postAction(null);
                 }
                 catch (Exception ex)
                 {
-                    postAction(ex);
+                    error = ex;
                 }
+                // postAction runs after the try block, so it is called once, with the error or null.
+                postAction(error);
                 // This decrement balances only the metadata fetch. The caller's own operation is
                 // still counted, so the queue does not advance in between.
                 DecrementCounter();
@@ -987,26 +989,30 @@ namespace Linq2Crm
         {
             // Only the transition to zero does any work. The pending batch postback runs first,
             // then the next queued request starts. IsBusy is cleared only when nothing is left to
-            // run.
-            if (Interlocked.Decrement(ref operationCounter) == 0)
+            // run. The queue's lock keeps a request queued on another thread from starting in
+            // between.
+            lock (requestQueue)
             {
-                if (callback != null)
+                if (Interlocked.Decrement(ref operationCounter) == 0)
                 {
-                    // The field is cleared before the call, so a callback that queues more work
-                    // cannot cause the same postback to run twice.
-                    var cb = callback;
-                    callback = null;
-                    cb();
-                }
-                if (requestQueue.Count > 0)
-                {
-                    BeginExecuteQueueItem();
-                }
-                else
-                {
-                    IsBusy = false;
-                }
+                    if (callback != null)
+                    {
+                        // The field is cleared before the call, so a callback that queues more work
+                        // cannot cause the same postback to run twice.
+                        var cb = callback;
+                        callback = null;
+                        cb();
+                    }
+                    if (requestQueue.Count > 0)
+                    {
+                        BeginExecuteQueueItem();
+                    }
+                    else
+                    {
+                        IsBusy = false;
+                    }
 
+                }
             }
         }
         #region ExecuteSetStattusRequestCompleted
@@ -1325,18 +1331,23 @@ namespace Linq2Crm
             {
                 return;
             }
-            // The count is this batch plus everything already waiting. For example, with 2
-            // requests queued and a batch of 3, the count is 5, and the postback fires after the
-            // fifth dequeued request finishes. A batch of zero requests enqueues no postback and
-            // never calls completedPostBack.
-            CompleteQueuePostback.Enqueue(new CountedActionCallback(completedPostBack, requests.Length + requestQueue.Count));
-            foreach (var request in requests)
+            lock (requestQueue)
             {
-                requestQueue.Enqueue(request);
+                // Only the head batch is counted down, so the count is this batch plus the waiting
+                // requests that come after the last pending batch. For example, with 2 requests
+                // queued and no batch pending, a batch of 3 counts 5, and the postback fires after
+                // the fifth dequeued request finishes. A batch of zero requests enqueues no
+                // postback and never calls completedPostBack.
+                CompleteQueuePostback.Enqueue(new CountedActionCallback(completedPostBack,
+                    requests.Length + requestQueue.Count - CompleteQueuePostback.Sum(x => x.RequestLenght)));
+                foreach (var request in requests)
+                {
+                    requestQueue.Enqueue(request);
+                }
+                // If another operation is running, this does nothing. The batch is picked up later
+                // from DecrementCounter once the counter returns to zero.
+                BeginExecuteQueueItem();
             }
-            // If another operation is running, this does nothing. The batch is picked up later
-            // from DecrementCounter once the counter returns to zero.
-            BeginExecuteQueueItem();
         }
 
         public async Task ExecuteAsync(Action completedPostBack, params RequestBase[] requests)
@@ -1362,8 +1373,11 @@ namespace Linq2Crm
             }
             // A single request has no batch postback. It runs now if nothing is in flight, or
             // later when the counter reaches zero.
-            requestQueue.Enqueue(request);
-            BeginExecuteQueueItem();
+            lock (requestQueue)
+            {
+                requestQueue.Enqueue(request);
+                BeginExecuteQueueItem();
+            }
         }
 
         public async Task<ResponseBase> ExecuteAsync(RequestBase request)
@@ -1387,9 +1401,9 @@ namespace Linq2Crm
                 {
                     var item = CompleteQueuePostback.Peek();
                     // Only the head batch is counted down, once per dequeued request. Its count
-                    // includes the requests that were already queued ahead of it, so it reaches
-                    // zero on the dequeue of that batch's last request. The callback is parked in
-                    // the callback field and runs after that request completes.
+                    // includes the requests queued ahead of it that no earlier batch counts, so
+                    // it reaches zero on the dequeue of that batch's last request. The callback is
+                    // parked in the callback field and runs after that request completes.
                     if ((--item.RequestLenght) == 0)
                     {
                         callback = CompleteQueuePostback.Dequeue().Callback;

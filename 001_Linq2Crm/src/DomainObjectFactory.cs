@@ -154,8 +154,8 @@ namespace Linq2Crm
             try
             {
                 // Unwraps service wrappers: a lookup or owner gives its Guid, money its decimal,
-                // an option set its integer.
-                switch (attrMetadata.AttributeType.Value)
+                // an option set its integer. A field without metadata takes the value as it is.
+                switch (attrMetadata != null ? attrMetadata.AttributeType : null)
                 {
                     case AttributeTypeCode.Lookup:
                     case AttributeTypeCode.Owner:
@@ -273,7 +273,7 @@ namespace Linq2Crm
                 if (attr != null)
                 {
                     // Ignored properties are skipped by property name.
-                    if (mappingData.IgnoreProperties != null && mappingData.IgnoreProperties.Contains(x.Name))
+                    if (mappingData != null && mappingData.IgnoreProperties != null && mappingData.IgnoreProperties.Contains(x.Name))
                     {
                         return;
                     }

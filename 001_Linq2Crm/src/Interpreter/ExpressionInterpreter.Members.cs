@@ -1,6 +1,7 @@
 namespace Linq2Crm.Interpreter {
     using System;
     using System.Collections;
+    using System.Collections.Generic;
     using System.Linq;
     using System.Linq.Expressions;
     using SilverCrmSoap.CrmSdk;
@@ -9,6 +10,32 @@ namespace Linq2Crm.Interpreter {
     /// Contains conditions and the order keys of OrderBy / OrderByDescending
     /// </summary>
     internal partial class ExpressionInterpreter {
+        private readonly Dictionary<LogicalOperator, List<FilterExpression>> _groups = new Dictionary<LogicalOperator, List<FilterExpression>> {
+            { LogicalOperator.And, new List<FilterExpression>() },
+            { LogicalOperator.Or, new List<FilterExpression>() }
+        };
+
+        /// <summary>
+        /// Visits one side of an AndAlso or OrElse. A side joined by the other operator is translated
+        /// on its own into one nested filter, kept for FillFilters under the enclosing operator, so
+        /// that a || (b &amp;&amp; c) does not lose its grouping.
+        /// </summary>
+        /// <param name="operand">Side of the AndAlso or OrElse</param>
+        /// <param name="logicalOperator">The enclosing operator</param>
+        private void VisitOperand(Expression operand, LogicalOperator logicalOperator) {
+            if(operand.NodeType != (logicalOperator == LogicalOperator.And ? ExpressionType.OrElse : ExpressionType.AndAlso)) {
+                this.Visit(operand);
+                return;
+            }
+
+            var nested = new ExpressionInterpreter {
+                _domainObjectType = this._domainObjectType,
+                _queryExpession = new QueryExpression()
+            };
+            nested.Visit(operand);
+            nested.FillFilters();
+            this._groups[logicalOperator].Add(nested._queryExpession.Criteria);
+        }
 
         /// <summary>
         /// Builds the pending order from a key selector such as x => x.Name, which is visited just

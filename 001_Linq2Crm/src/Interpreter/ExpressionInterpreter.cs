@@ -57,25 +57,25 @@ namespace Linq2Crm.Interpreter {
             switch(b.NodeType) {
                 //handle logical and
                 case ExpressionType.AndAlso:
-                    this.Visit(b.Left);
+                    this.VisitOperand(b.Left, LogicalOperator.And);
                     // Each side of && leaves its condition in _currentCondition. It is moved to
                     // the And list and cleared so the next side starts a fresh condition. A side
                     // that is itself a nested && or || leaves null, which FillFilters skips.
                     this._filters[LogicalOperator.And].Add(this._currentCondition);
                     this._currentCondition = null;
-                    this.Visit(b.Right);
+                    this.VisitOperand(b.Right, LogicalOperator.And);
                     this._filters[LogicalOperator.And].Add(this._currentCondition);
                     this._currentCondition = null;
                     break;
                 //handle logical or
                 case ExpressionType.OrElse:
-                    this.Visit(b.Left);
-                    // The Or list becomes a single OR group in FillFilters. Mixing && and || in
-                    // one Where therefore flattens into AND conditions plus one OR group, not the
+                    this.VisitOperand(b.Left, LogicalOperator.Or);
+                    // The Or list becomes a single OR group in FillFilters. A side joined by &&
+                    // is kept as one nested filter of that group, so mixing && and || keeps the
                     // original nesting.
                     this._filters[LogicalOperator.Or].Add(this._currentCondition);
                     this._currentCondition = null;
-                    this.Visit(b.Right);
+                    this.VisitOperand(b.Right, LogicalOperator.Or);
                     this._filters[LogicalOperator.Or].Add(this._currentCondition);
                     this._currentCondition = null; 
                     break;
@@ -355,9 +355,11 @@ namespace Linq2Crm.Interpreter {
                 this._queryExpession.Criteria.Conditions.AddRange(this._filters[LogicalOperator.And].Where(x => x != null));
             
             this._filters[LogicalOperator.And].Clear();
+            this._queryExpession.Criteria.Filters.AddRange(this._groups[LogicalOperator.And]);
+            this._groups[LogicalOperator.And].Clear();
 
             // add or filters => new FilterExpression with multiple conditions
-            if(this._filters[LogicalOperator.Or].Any(x => x != null)) {
+            if(this._filters[LogicalOperator.Or].Any(x => x != null) || this._groups[LogicalOperator.Or].Any()) {
                 var containerExpression = new FilterExpression {
                     FilterOperator = LogicalOperator.Or,
                     Conditions = new System.Collections.ObjectModel.ObservableCollection<ConditionExpression>(),
@@ -370,9 +372,11 @@ namespace Linq2Crm.Interpreter {
                     containerExpression.Filters.Add(new FilterExpression {
                         Conditions = new System.Collections.ObjectModel.ObservableCollection<ConditionExpression> { f }
                     });
+                containerExpression.Filters.AddRange(this._groups[LogicalOperator.Or]);
             }
 
             this._filters[LogicalOperator.Or].Clear();
+            this._groups[LogicalOperator.Or].Clear();
 
         }
 
@@ -407,10 +411,10 @@ namespace Linq2Crm.Interpreter {
             // get the filters for the additional type and move them to the linkexpression
             List<ConditionExpression> list = new List<ConditionExpression>();
             // Conditions on the joined type were mapped as "entity.field" by
-            // MapAttributeNameToCrmSchemaName, so the entity-name prefix picks them out of the
+            // MapAttributeNameToCrmSchemaName, so the "entity." prefix picks them out of the
             // main criteria. This assumes Criteria already exists, which FillFilters guarantees
             // because it runs just before this method is called.
-            list.AddRange(this._queryExpession.Criteria.Conditions.Where(x => x.AttributeName.StartsWith(link.LinkToEntityName)));
+            list.AddRange(this._queryExpession.Criteria.Conditions.Where(x => x.AttributeName != null && x.AttributeName.StartsWith(link.LinkToEntityName + ".")));
             
             foreach(ConditionExpression cond in list) {
                 this._queryExpession.Criteria.Conditions.Remove(cond);
