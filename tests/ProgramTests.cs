@@ -67,6 +67,20 @@ namespace BackEnd.Tests
             var output = await ServiceFixture.Run(new ViewModel(), "getjoin", "getleftjoin");
 
             Assert.Equal(2, output.Split('\n').Count(x => x.Trim() == "Joined booking:  Kick-off workshop"));
+
+            // With no assignment at all, both joins still report their status.
+            var assignments = fixture.Organization.Records["zenlafen_projectassignment"];
+            var saved = assignments.ToList();
+            lock (fixture.Organization) assignments.Clear();
+            try
+            {
+                output = await ServiceFixture.Run(new ViewModel(), "getjoin", "getleftjoin");
+            }
+            finally
+            {
+                lock (fixture.Organization) assignments.AddRange(saved);
+            }
+            Assert.Equal(2, output.Split('\n').Count(x => x.Trim() == "Status: OK"));
         }
 
         [Fact]

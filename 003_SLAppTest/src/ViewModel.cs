@@ -329,12 +329,17 @@ namespace SLApp_Test
                             if (Messager.WriteStatus(opsPPerojectsAssJoinedResponse))
                             {
                                 var projAssignment = (ProjectAssignment)opsPPerojectsAssJoinedResponse.Items.FirstOrDefault();
-                                Messager.AddRecieved("Project " + projAssignment.Name);
-                                // Booking is filled only when the join matched, so it is checked
-                                // before its name is logged.
-                                if (projAssignment.Booking != null)
+                                // No assignment may be returned, so it is checked before its name
+                                // is logged.
+                                if (projAssignment != null)
                                 {
-                                    Messager.AddLine("Joined booking:  " + projAssignment.Booking.Name);
+                                    Messager.AddRecieved("Project " + projAssignment.Name);
+                                    // Booking is filled only when the join matched, so it is checked
+                                    // before its name is logged.
+                                    if (projAssignment.Booking != null)
+                                    {
+                                        Messager.AddLine("Joined booking:  " + projAssignment.Booking.Name);
+                                    }
                                 }
                                 Messager.CloseLine();
                             }
@@ -360,10 +365,13 @@ namespace SLApp_Test
                             if (Messager.WriteStatus(opsPPerojectsAssJoinedResponse))
                             {
                                 var projAssignment = (ProjectAssignment)opsPPerojectsAssJoinedResponse.Items.FirstOrDefault();
-                                Messager.AddRecieved("Project " + projAssignment.Name);
-                                if (projAssignment.Booking != null)
+                                if (projAssignment != null)
                                 {
-                                    Messager.AddLine("Joined booking:  " + projAssignment.Booking.Name);
+                                    Messager.AddRecieved("Project " + projAssignment.Name);
+                                    if (projAssignment.Booking != null)
+                                    {
+                                        Messager.AddLine("Joined booking:  " + projAssignment.Booking.Name);
+                                    }
                                 }
 
                                 Messager.CloseLine();
@@ -447,6 +455,12 @@ namespace SLApp_Test
                             // The upper bound of Next is exclusive, so with 5 stored views the
                             // index is 0 to 4. Needs getviews to have stored at least one view
                             // first.
+                            if (views == null || !views.Any())
+                            {
+                                Messager.AddLine("No views: run getviews first");
+                                Messager.CloseLine();
+                                break;
+                            }
                             var  viewtest = views.ToArray()[rand.Next(0, views.Count())];
                             Messager.AddLine(string.Format("Random view: {0}", viewtest.Name));
                             // The view is sent together with the Where condition on the same
