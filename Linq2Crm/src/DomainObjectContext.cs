@@ -95,8 +95,8 @@ namespace Linq2Crm
             // The handler is read once, so a subscriber removed between the null check and the
             // call does not cause a null invocation. The sender is null because the event is
             // static.
-            var tmp = Interlocked.CompareExchange(ref IsBusyChanged, null, null);
-            if (tmp != null) tmp(null, e);
+            var handler = Interlocked.CompareExchange(ref IsBusyChanged, null, null);
+            if (handler != null) handler(null, e);
         }
 
         private Queue<RequestBase> requestQueue = new Queue<RequestBase>();
@@ -202,20 +202,20 @@ namespace Linq2Crm
             };
             // Null or empty filters add no condition, so that side of the relationship is
             // unrestricted. An empty In list would also be rejected by IsProperFilter elsewhere.
-            if (request.FEntityFilter != null && request.FEntityFilter.Any())
+            if (request.FirstEntityFilter != null && request.FirstEntityFilter.Any())
             {
                 ConditionExpression fec = new ConditionExpression();
                 fec.AttributeName = data.Entity1IntersectAttribute;
                 fec.Operator = ConditionOperator.In;
-                fec.Values = new ObservableCollection<object>(request.FEntityFilter.Cast<object>());
+                fec.Values = new ObservableCollection<object>(request.FirstEntityFilter.Cast<object>());
                 qe.Criteria.Conditions.Add(fec);
             }
-            if (request.SEntityFilter != null && request.SEntityFilter.Any())
+            if (request.SecondEntityFilter != null && request.SecondEntityFilter.Any())
             {
                 ConditionExpression sec = new ConditionExpression();
                 sec.AttributeName = data.Entity2IntersectAttribute;
                 sec.Operator = ConditionOperator.In;
-                sec.Values = new ObservableCollection<object>(request.SEntityFilter.Cast<object>());
+                sec.Values = new ObservableCollection<object>(request.SecondEntityFilter.Cast<object>());
                 qe.Criteria.Conditions.Add(sec);
             }
             qe.EntityName = data.IntersectEntityName;
@@ -409,10 +409,10 @@ namespace Linq2Crm
             var response = new WhoAmIResponseWrapper();
             try
             {
-                OrganizationResponse list = OrganizationService.EndExecute(ar);
-                response.BusinessUnitId = (Guid)list["BusinessUnitId"];
-                response.OrganizationId = (Guid)list["OrganizationId"];
-                response.UserId = (Guid)list["UserId"];
+                OrganizationResponse result = OrganizationService.EndExecute(ar);
+                response.BusinessUnitId = (Guid)result["BusinessUnitId"];
+                response.OrganizationId = (Guid)result["OrganizationId"];
+                response.UserId = (Guid)result["UserId"];
 
                 // The settings request is run directly rather than queued, while the WhoAmI
                 // operation is still counted. The counter therefore never reaches zero between the
@@ -702,8 +702,8 @@ namespace Linq2Crm
                 // server picks that state's default status.
                 if (request.StateCode == (int)RecordStateCode.Active)
                 {
-                    var vr = dict[RecordStateCode.Active];
-                    if (!vr.Any(x => x.Key == request.Entity.OrigStatusCode))
+                    var statuses = dict[RecordStateCode.Active];
+                    if (!statuses.Any(x => x.Key == request.Entity.OrigStatusCode))
                     {
                         request.StateCode = (int)RecordStateCode.Active;
                         request.StatusCode = -1;
@@ -714,8 +714,8 @@ namespace Linq2Crm
 
                 if (request.StateCode == (int)RecordStateCode.Inactive)
                 {
-                    var vr = dict[RecordStateCode.Inactive];
-                    if (!vr.Any(x => x.Key == request.Entity.OrigStatusCode))
+                    var statuses = dict[RecordStateCode.Inactive];
+                    if (!statuses.Any(x => x.Key == request.Entity.OrigStatusCode))
                     {
                         request.StateCode = (int)RecordStateCode.Inactive;
                         request.StatusCode = -1;
@@ -926,9 +926,9 @@ namespace Linq2Crm
             DomainObjectFactory factory = new DomainObjectFactory(_attributesList[analyzeResults.EntityName].Attributes);
             try
             {
-                Guid ec = OrganizationService.EndCreate(ar);
-                request.Entity.Id = ec;
-                response.Id = ec;
+                Guid id = OrganizationService.EndCreate(ar);
+                request.Entity.Id = id;
+                response.Id = id;
                 // A newly created record is assumed to be active with the default active status.
                 // OrigStatusCode is set as well, so later updates treat the record as stored.
                 request.Entity.StateCode = RecordStateCode.Active; //default state on server
@@ -1123,12 +1123,12 @@ namespace Linq2Crm
                         if (_attributesList.ContainsKey(schemaName))
                         {
                             var factory = new DomainObjectFactory(_attributesList[schemaName].Attributes);
-                            var userAttributes = new Entity
+                            var linkedEntity = new Entity
                             {
                                 Attributes = new AttributeCollection(),
                                 LogicalName = schemaName
                             };
-                            userAttributes.Attributes.AddRange(
+                            linkedEntity.Attributes.AddRange(
                                 entity.Attributes
                                 .Where(x => x.Value is AliasedValue && x.Key.StartsWith(schemaName))
                                 .Select(x => new KeyValuePair<string, object>
@@ -1136,8 +1136,8 @@ namespace Linq2Crm
                                     Key = ((AliasedValue)x.Value).AttributeLogicalName,
                                     Value = ((AliasedValue)x.Value).Value
                                 }));
-                            var accountItem = factory.CreateDomainObjectFrom(userAttributes, itemProperty.PropertyType);
-                            itemProperty.SetValue(item, accountItem, null);
+                            var linkedItem = factory.CreateDomainObjectFrom(linkedEntity, itemProperty.PropertyType);
+                            itemProperty.SetValue(item, linkedItem, null);
                         }
                     }
                 }
@@ -1205,7 +1205,7 @@ namespace Linq2Crm
             // Only active views of the public type are queried for the entity. The schema name is
             // lower-cased to match the returned type code.
             systemViewRequest.Query = RequestBase.CreateQuery<SystemView>().Where(
-                x => x.StateCode == 0 && x.ReturnedTypeCode == schemaName && x.QueryType == 0);
+                x => x.StateCode == RecordStateCode.Active && x.ReturnedTypeCode == schemaName && x.QueryType == 0);
             var systemViewResponse = (GetResponse)await ExecuteGetRequestAsync(systemViewRequest);
 
             if (!systemViewResponse.Successful)
@@ -1225,7 +1225,7 @@ namespace Linq2Crm
             {
                 GetRequest savedViewRequest = GetRequest.Create<SavedView>();
                 savedViewRequest.Query = RequestBase.CreateQuery<SavedView>().Where(
-                    x => x.StateCode == 0 && x.ReturnedTypeCode == schemaName && x.QueryType == 0);
+                    x => x.StateCode == RecordStateCode.Active && x.ReturnedTypeCode == schemaName && x.QueryType == 0);
 
                 // ConfigureAwait(true) keeps the continuation on the captured context, which is
                 // also the default for the await above.
@@ -1283,10 +1283,10 @@ namespace Linq2Crm
                 }
                 else
                 {
-                    DomainObjectFactory factory1 = new DomainObjectFactory(_attributesList[analyzeResults.EntityName].Attributes);
+                    DomainObjectFactory factory = new DomainObjectFactory(_attributesList[analyzeResults.EntityName].Attributes);
                     if (asyncCallback != null)
                     {
-                        asyncCallback(factory1.GetStatusList(lcid), null);
+                        asyncCallback(factory.GetStatusList(lcid), null);
                     }
                 }
             }, analyzeResults.EntityName);
@@ -1306,8 +1306,8 @@ namespace Linq2Crm
                 // carried in the second item.
                 return new Tuple<Dictionary<RecordStateCode, Dictionary<int, string>>, Exception>(new Dictionary<RecordStateCode, Dictionary<int, string>>(), ex);
             }
-            DomainObjectFactory factory1 = new DomainObjectFactory(_attributesList[analyzeResults.EntityName].Attributes);
-            return new Tuple<Dictionary<RecordStateCode, Dictionary<int, string>>, Exception>(factory1.GetStatusList(lcid), null);
+            DomainObjectFactory factory = new DomainObjectFactory(_attributesList[analyzeResults.EntityName].Attributes);
+            return new Tuple<Dictionary<RecordStateCode, Dictionary<int, string>>, Exception>(factory.GetStatusList(lcid), null);
         }
 
         public async Task<Tuple<Dictionary<int, string>, Exception>> GetOptionSet<T>(string propertySchemaName) where T : IDomainObject
@@ -1320,8 +1320,8 @@ namespace Linq2Crm
             {
                 return new Tuple<Dictionary<int, string>, Exception>(new Dictionary<int, string>(), ex);
             }
-            DomainObjectFactory factory1 = new DomainObjectFactory(_attributesList[analyzeResults.EntityName].Attributes);
-            return new Tuple<Dictionary<int, string>, Exception>(factory1.GetOptionSet(propertySchemaName), null);
+            DomainObjectFactory factory = new DomainObjectFactory(_attributesList[analyzeResults.EntityName].Attributes);
+            return new Tuple<Dictionary<int, string>, Exception>(factory.GetOptionSet(propertySchemaName), null);
         }
 
 

@@ -270,22 +270,18 @@ namespace Linq2Crm.Interpreter {
                         return;
                     }
 
-                    Expression firstarg = m.Arguments[0];
+                    Expression firstArg = m.Arguments[0];
                     Expression secondArg = m.Arguments[1];
 
-                    this.AddContainsCondition(firstarg, secondArg);
+                    this.AddContainsCondition(firstArg, secondArg);
                     this.FillFilters();
 
                     break;
 
                 case "Where":
 
-                    var logicalOperator = new FilterExpression {
-                                                                   FilterOperator = LogicalOperator.And
-                                                               };
-
-                    // The FilterExpression above is never used. Where only flushes the collected
-                    // conditions into Criteria, always joined by AND at the top level.
+                    // Where only flushes the collected conditions into Criteria, always joined by
+                    // AND at the top level.
                     this.FillFilters();
 
                     break;

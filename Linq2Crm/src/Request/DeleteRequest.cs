@@ -68,8 +68,7 @@ namespace Linq2Crm.Request
 
         internal async override Task<ResponseBase> ExecuteAsync()
         {
-            var result = await DomainObjectContext.Instance.ExecuteDeleteRequestAsync(this);
-            return result;
+            return await DomainObjectContext.Instance.ExecuteDeleteRequestAsync(this);
         }
         #endregion
     }

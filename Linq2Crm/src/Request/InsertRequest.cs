@@ -57,8 +57,7 @@ namespace Linq2Crm.Request
 
         internal async override Task<ResponseBase> ExecuteAsync()
         {
-            var result = await DomainObjectContext.Instance.ExecuteInsertRequestAsync(this);
-            return result;
+            return await DomainObjectContext.Instance.ExecuteInsertRequestAsync(this);
         }
         #endregion
     }

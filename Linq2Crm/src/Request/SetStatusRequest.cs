@@ -21,10 +21,10 @@ namespace Linq2Crm.Request
         /// <summary>
         /// Converts the enum to its integer value, so Active gives 0 and Inactive gives 1.
         /// </summary>
-        internal SetStatusRequest(Type type, RecordStateCode stateCodeCode, int statusCode)
+        internal SetStatusRequest(Type type, RecordStateCode stateCode, int statusCode)
             : this(type)
         {
-            StateCode = (int) stateCodeCode;
+            StateCode = (int) stateCode;
             StatusCode = statusCode;
         }
 

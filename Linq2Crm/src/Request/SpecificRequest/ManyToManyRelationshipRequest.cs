@@ -30,12 +30,12 @@ namespace Linq2Crm.Request.SpecificRequest
         /// Ids that limit the first side of the relationship; the list is kept by reference and not
         /// copied.
         /// </summary>
-        internal List<Guid> FEntityFilter { get; private set; }
+        internal List<Guid> FirstEntityFilter { get; private set; }
 
         /// <summary>
         /// Ids that limit the second side; it stays null when the caller leaves it out.
         /// </summary>
-        internal List<Guid> SEntityFilter { get; private set; }
+        internal List<Guid> SecondEntityFilter { get; private set; }
 
         internal ManyToManyRelationshipMetadata InnerMetadata { get; set; }
 
@@ -63,8 +63,8 @@ namespace Linq2Crm.Request.SpecificRequest
             return new ManyToManyRelationshipRequest
             {
                 ManyToManyRelationshipName = relationShipName,
-                FEntityFilter = firstEntityFilter,
-                SEntityFilter = secondEntityFilter
+                FirstEntityFilter = firstEntityFilter,
+                SecondEntityFilter = secondEntityFilter
             };
         }
 
