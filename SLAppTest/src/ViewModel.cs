@@ -118,7 +118,7 @@ namespace SLApp_Test
                             var getProjects1Request = GetRequest.Create<Project>();
                             // Only active projects (StateCode 0), with one customer left out by a
                             // fixed id.
-                            getProjects1Request.Query = RequestBase.CreateQuery<Project>().Where(x => x.StateCode == 0 &&
+                            getProjects1Request.Query = RequestBase.CreateQuery<Project>().Where(x => x.StateCode == RecordStateCode.Active &&
                                 x.Customer.Id != Guid.Parse("A0E6B456-F18B-E211-B221-00155D02C13E"))
                                 .Skip(20).Take(20);
                             var gp1resp = (GetResponse)await Linq2Crm.DomainObjectContext.Instance.ExecuteAsync(getProjects1Request);
@@ -135,7 +135,7 @@ namespace SLApp_Test
                         {
                             var getProjects2Request = GetRequest.Create<Project>();
                             getProjects2Request.Query = RequestBase.CreateQuery<Project>()
-                                .Where(x => x.StateCode == 0 &&
+                                .Where(x => x.StateCode == RecordStateCode.Active &&
                                             x.Customer.Id != Guid.Parse("A0E6B456-F18B-E211-B221-00155D02C13E"))
                                 .Take(20);
                             var gp2resp = (GetResponse)await Linq2Crm.DomainObjectContext.Instance.ExecuteAsync(getProjects2Request);
@@ -152,7 +152,7 @@ namespace SLApp_Test
                         {
                             var getProjects3Request = GetRequest.Create<Project>();
                             getProjects3Request.Query = RequestBase.CreateQuery<Project>()
-                                .Where(x => x.StateCode == 0 &&
+                                .Where(x => x.StateCode == RecordStateCode.Active &&
                                             x.Customer.Id != Guid.Parse("A0E6B456-F18B-E211-B221-00155D02C13E"))
                                 .Skip(20);
                             var gp3resp = (GetResponse)await Linq2Crm.DomainObjectContext.Instance.ExecuteAsync(getProjects3Request);
@@ -171,7 +171,7 @@ namespace SLApp_Test
                         {
                             var getProjectsRequest = GetRequest.Create<Project>();
                             getProjectsRequest.Query = RequestBase.CreateQuery<Project>()
-                                .Where(x => x.StateCode == 0 &&
+                                .Where(x => x.StateCode == RecordStateCode.Active &&
                                             x.Customer.Id != Guid.Parse("A0E6B456-F18B-E211-B221-00155D02C13E"));
                             var gpresp = (GetResponse)await Linq2Crm.DomainObjectContext.Instance.ExecuteAsync(getProjectsRequest);
 
@@ -315,20 +315,20 @@ namespace SLApp_Test
                         {
 
                             var getProjectAssignmentsRequest = GetRequest.Create<ProjectAssignment>();
-                            var joinedProjetsProjects = new List<Booking>();
+                            var bookings = new List<Booking>();
                             // The booking list stays empty. It is only passed to Join as the inner
                             // sequence. The result selector is a condition on the assignment
-                            // (StateCode == 0), not a projection.
+                            // (StateCode is Active), not a projection.
                             getProjectAssignmentsRequest.Query =
                                 RequestBase.CreateQuery<ProjectAssignment>()
-                                    .Join(joinedProjetsProjects, assignment => assignment.Id, booking => booking.ProjectAssignmentId, (assignment, booking) => assignment.StateCode == 0);
+                                    .Join(bookings, assignment => assignment.Id, booking => booking.ProjectAssignmentId, (assignment, booking) => assignment.StateCode == RecordStateCode.Active);
 
-                            var opsPPerojectsAssJoinedResponse = (GetResponse)
+                            var joinedAssignmentsResponse = (GetResponse)
                                      await DomainObjectContext.Instance.ExecuteAsync(getProjectAssignmentsRequest);
 
-                            if (Messager.WriteStatus(opsPPerojectsAssJoinedResponse))
+                            if (Messager.WriteStatus(joinedAssignmentsResponse))
                             {
-                                var projAssignment = (ProjectAssignment)opsPPerojectsAssJoinedResponse.Items.FirstOrDefault();
+                                var projAssignment = (ProjectAssignment)joinedAssignmentsResponse.Items.FirstOrDefault();
                                 // No assignment may be returned, so it is checked before its name
                                 // is logged.
                                 if (projAssignment != null)
@@ -352,19 +352,19 @@ namespace SLApp_Test
                         {
 
                             var getProjectAssignmentsRequest = GetRequest.Create<ProjectAssignment>();
-                            var joinedProjetsProjects = new List<Booking>();
+                            var bookings = new List<Booking>();
                             // LeftJoin also keeps assignments with no booking, so Booking may be
                             // null in the result.
                             getProjectAssignmentsRequest.Query =
                                 RequestBase.CreateQuery<ProjectAssignment>()
-                                    .LeftJoin(joinedProjetsProjects, assignment => assignment.Id, booking => booking.ProjectAssignmentId, (assignment, booking) => assignment.StateCode == 0);
+                                    .LeftJoin(bookings, assignment => assignment.Id, booking => booking.ProjectAssignmentId, (assignment, booking) => assignment.StateCode == RecordStateCode.Active);
 
-                            var opsPPerojectsAssJoinedResponse = (GetResponse)
+                            var joinedAssignmentsResponse = (GetResponse)
                                      await DomainObjectContext.Instance.ExecuteAsync(getProjectAssignmentsRequest);
 
-                            if (Messager.WriteStatus(opsPPerojectsAssJoinedResponse))
+                            if (Messager.WriteStatus(joinedAssignmentsResponse))
                             {
-                                var projAssignment = (ProjectAssignment)opsPPerojectsAssJoinedResponse.Items.FirstOrDefault();
+                                var projAssignment = (ProjectAssignment)joinedAssignmentsResponse.Items.FirstOrDefault();
                                 if (projAssignment != null)
                                 {
                                     Messager.AddRecieved("Project " + projAssignment.Name);
@@ -461,12 +461,12 @@ namespace SLApp_Test
                                 Messager.CloseLine();
                                 break;
                             }
-                            var  viewtest = views.ToArray()[rand.Next(0, views.Count())];
-                            Messager.AddLine(string.Format("Random view: {0}", viewtest.Name));
+                            var  randomView = views.ToArray()[rand.Next(0, views.Count())];
+                            Messager.AddLine(string.Format("Random view: {0}", randomView.Name));
                             // The view is sent together with the Where condition on the same
                             // request.
                             getProjectsQueryRequest.UseView =
-                                viewtest;
+                                randomView;
                             var getProjectsResp =
                                 (GetResponse)
                                 await DomainObjectContext.Instance.ExecuteAsync(getProjectsQueryRequest);
@@ -553,8 +553,7 @@ namespace SLApp_Test
                 // employee has this SystemUserId.
                 Messager.WriteStatus(getEmplResponse);
 
-                var empl = (Employee)getEmplResponse.Items.FirstOrDefault();
-                return empl;
+                return (Employee)getEmplResponse.Items.FirstOrDefault();
             }
         }
 
@@ -563,8 +562,7 @@ namespace SLApp_Test
             using (Messager.GetNew("Get user"))
             {
                 var userrequest = WhoAmIRequestWrapper.Create();
-                var res = await DomainObjectContext.Instance.ExecuteAsync(userrequest);
-                var response = (WhoAmIResponseWrapper)res;
+                var response = (WhoAmIResponseWrapper)await DomainObjectContext.Instance.ExecuteAsync(userrequest);
                 // Only the Id is copied here. The whoami case also copies settings, business unit
                 // and organization.
                 var user = new User
